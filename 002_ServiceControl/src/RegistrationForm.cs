@@ -24,7 +24,7 @@ public sealed class RegistrationForm : Form {
     private Timer tmrCountDown;
     private LinkLabel linkNetInfoVal;
     private Label lblNetInfoVal;
-    private SegmentedCodeBox lockCodeBox;
+    private CharacterFilterTextBox lockCodeBox;
     private TextBox networkLocation;
     private Button browseNetworkPath;
     private OpenFileDialog networkBrowser;
@@ -85,7 +85,7 @@ public sealed class RegistrationForm : Form {
         this.pBar = new ProgressBar();
         this.tmrCountDown = new Timer(this.components);
         this.networkBrowser = new OpenFileDialog();
-        this.lockCodeBox = new SegmentedCodeBox();
+        this.lockCodeBox = new CharacterFilterTextBox();
         this.grpStep1.SuspendLayout();
         this.grpStep2.SuspendLayout();
         this.SuspendLayout();
