@@ -11,7 +11,7 @@ namespace ServiceControl
     public sealed class HelpForm : XtraForm
     {
         private IContainer components;
-        private TextBox helpTextBox;
+        private Label helpLabel;
 
         public HelpForm()
         {
@@ -30,23 +30,21 @@ namespace ServiceControl
         private void InitializeComponent()
         {
             components = new Container();
-            helpTextBox = new TextBox();
+            helpLabel = new Label();
             SuspendLayout();
 
-            helpTextBox.Dock = DockStyle.Fill;
-            helpTextBox.Multiline = true;
-            helpTextBox.Name = "helpTextBox";
-            helpTextBox.ReadOnly = true;
-            helpTextBox.ScrollBars = ScrollBars.Vertical;
-            helpTextBox.TabIndex = 0;
-            helpTextBox.Text = "Each row shows a watched service with its status. Start, Stop and Restart act on that service and the row shows the status that follows.\r\n\r\n"
+            helpLabel.Dock = DockStyle.Fill;
+            helpLabel.Name = "helpLabel";
+            helpLabel.Padding = new Padding(8);
+            helpLabel.TabIndex = 0;
+            helpLabel.Text = "Each row shows a watched service with its status. Start, Stop and Restart act on that service and the row shows the status that follows.\r\n\r\n"
                 + "Add service picks an installed service to watch, with an optional icon file from the icons folder.\r\n\r\n"
                 + "Manage services removes services from the list.\r\n\r\n"
                 + "The search box, from three letters on, shows only the services whose name holds them; an empty box shows all.\r\n\r\n"
                 + "The tray icon shows or hides the window; its menu also sets the program to run at startup, checks for an update, opens this help and exits.";
 
-            ClientSize = new Size(400, 260);
-            Controls.Add(helpTextBox);
+            ClientSize = new Size(420, 240);
+            Controls.Add(helpLabel);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
