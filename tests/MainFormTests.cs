@@ -111,6 +111,7 @@ public class MainFormTests : IDisposable
             });
             Ui.Click(form, "manageServicesMenuItem");
             Assert.Equal(rowsLeft, Rows(form).Length);
+            Assert.Equal(rowsLeft, Ui.Get<List<ServiceInfo>>(form, "services").Count);
         }
         Assert.Equal(rowsLeft, Saved().Length);
     }
