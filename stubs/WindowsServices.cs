@@ -136,6 +136,7 @@ namespace System.Management {
     // Only Win32_Service objects, with the StartMode property and the ChangeStartMode method.
     public class ManagementObject {
         private const string Prefix = "Win32_Service.Name='";
+        private static readonly string[] StartModes = { "Boot", "System", "Auto", "Manual", "Disabled" };
         private readonly string serviceName;
 
         public ManagementObject(string path) {
@@ -168,13 +169,22 @@ namespace System.Management {
             return new ManagementBaseObject();
         }
 
-        public void InvokeMethod(string methodName, ManagementBaseObject inParameters, object options) {
+        // Answers as WMI does: ReturnValue 0 when done, 21 (invalid parameter) for an unknown mode.
+        public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, object options) {
             if (methodName != "ChangeStartMode") {
                 throw new ArgumentException("Not found: " + methodName);
             }
+            ManagementBaseObject outParameters = new ManagementBaseObject();
+            string mode = (string)inParameters["StartMode"];
             lock (ServiceController.Table) {
-                ServiceController.Find(this.serviceName).StartMode = (string)inParameters["StartMode"];
+                ServiceController.Entry entry = ServiceController.Find(this.serviceName);
+                bool known = Array.IndexOf(StartModes, mode) >= 0;
+                if (known) {
+                    entry.StartMode = mode;
+                }
+                outParameters["ReturnValue"] = known ? 0u : 21u;
             }
+            return outParameters;
         }
     }
 }

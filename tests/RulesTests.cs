@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using ServiceControl;
@@ -27,6 +28,7 @@ public class RulesTests
         ServiceInfo info = new ServiceInfo("Print Spooler", "Spooler", "printer.png");
         Assert.Equal(info, new ServiceInfo("Spooler"));
         Assert.NotEqual(info, new ServiceInfo("spooler"));
+        Assert.True(new HashSet<ServiceInfo> { info }.Contains(new ServiceInfo("Spooler")));
         BinaryFormatter formatter = new BinaryFormatter();
         using (MemoryStream stream = new MemoryStream())
         {

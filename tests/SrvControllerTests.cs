@@ -26,6 +26,13 @@ public class SrvControllerTests
     }
 
     [Fact]
+    public void StopLeavesDisabledServiceDisabled()
+    {
+        Assert.True(SrvController.StopService("RemoteRegistry", 30000));
+        Assert.Equal("Disabled", SrvController.GetStartMode("RemoteRegistry"));
+    }
+
+    [Fact]
     public void RestartOfStoppedServiceStartsIt()
     {
         Assert.Equal("Stopped", SrvController.GetServiceStatus("Themes"));
@@ -39,6 +46,7 @@ public class SrvControllerTests
         Assert.False(SrvController.StartService("NoSuchService", 30000));
         Assert.Throws<InvalidOperationException>(() => SrvController.GetServiceStatus("NoSuchService"));
         Assert.Equal("", SrvController.GetStartMode("NoSuchService"));
+        Assert.False(SrvController.SetStartMode("Themes", "Sometimes"));
         Assert.True(SrvController.StopService("Dhcp", 30000));
         Assert.False(SrvController.StopService("Dhcp", 30000));
     }

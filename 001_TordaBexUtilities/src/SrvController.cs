@@ -75,11 +75,6 @@ namespace TordaBex.Utilities {
             ServiceController service = new ServiceController(serviceName);
 
             try {
-                // this cmd is not for disable mode
-                if (GetStartMode(serviceName) == "Disabled") {
-                    SetStartMode(serviceName, "Auto");
-                }
-
                 TimeSpan timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds);
                 service.Stop();
                 service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
@@ -176,8 +171,11 @@ namespace TordaBex.Utilities {
                 ManagementBaseObject setSetStartModeParams = wmiService.GetMethodParameters("ChangeStartMode");
 
                 setSetStartModeParams["StartMode"] = mode;
-                // The WMI return code is not read; true only means no exception was thrown.
-                wmiService.InvokeMethod("ChangeStartMode", setSetStartModeParams, null);
+                // ChangeStartMode answers 0 when the mode was changed and a WMI error code otherwise.
+                ManagementBaseObject result = wmiService.InvokeMethod("ChangeStartMode", setSetStartModeParams, null);
+                if ((uint)result["ReturnValue"] != 0) {
+                    return false;
+                }
             }
             catch (Exception ex) {
                 return false;

@@ -239,6 +239,7 @@ public sealed class MainForm : XtraForm
             ShowServices();
             SaveServices();
         }
+        form.Dispose();
     }
 
     private void ManageServicesMenuItem_Click(object sender, EventArgs e)
@@ -498,6 +499,7 @@ public sealed class MainForm : XtraForm
 
     private void UpdateCheck_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
     {
+        ((WebClient)sender).Dispose();
         if (e.Error != null)
         {
             ReportError();
@@ -510,14 +512,25 @@ public sealed class MainForm : XtraForm
         // DTD processing and external resolution are turned off for the downloaded XML.
         reader.DtdProcessing = DtdProcessing.Ignore;
         reader.XmlResolver = null;
-        while (reader.Read())
+        try
         {
-            // The first text node in the document is taken as the latest version number.
-            if (reader.NodeType == XmlNodeType.Text)
+            while (reader.Read())
             {
-                latestVersion = new Version(reader.Value);
-                break;
+                // The first text node in the document is taken as the latest version number.
+                if (reader.NodeType == XmlNodeType.Text)
+                {
+                    latestVersion = new Version(reader.Value);
+                    break;
+                }
             }
+        }
+        catch (Exception)
+        {
+            // Malformed XML or a text that is no version number is reported like a failed download.
+            reader.Close();
+            stream.Close();
+            ReportError();
+            return;
         }
         reader.Close();
         stream.Close();

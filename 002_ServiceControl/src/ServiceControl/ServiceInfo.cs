@@ -90,6 +90,12 @@ namespace ServiceControl
             // equal.
             return other != null && this.serviceName == other.serviceName;
         }
+
+        public override int GetHashCode()
+        {
+            // Equal records name the same service, so the hash rests on the service name alone.
+            return this.serviceName == null ? 0 : this.serviceName.GetHashCode();
+        }
         #endregion
     }
 }
