@@ -233,7 +233,7 @@ public sealed class MainForm : XtraForm
         {
             // The list is saved only after a dialog returns OK; a cancelled dialog changes nothing
             // on disk.
-            services.Add(form.cq);
+            services.Add(form.SelectedService);
             // Rows are positioned from their index, so the panel is emptied before it is rebuilt.
             servicePanel.Controls.Clear();
             ShowServices();
@@ -248,7 +248,7 @@ public sealed class MainForm : XtraForm
         if (form.ShowDialog() == DialogResult.OK)
         {
             // The dialog's result replaces the list rather than editing it in place.
-            services = form.jm();
+            services = form.GetServices();
             servicePanel.Controls.Clear();
             ShowServices();
             SaveServices();

@@ -25,7 +25,7 @@ namespace ServiceControl
         /// <summary>
         /// The chosen service, set when the dialog answers OK.
         /// </summary>
-        public ServiceInfo cq;
+        public ServiceInfo SelectedService;
 
         public AddServiceForm(List<ServiceInfo> services)
         {
@@ -123,7 +123,7 @@ namespace ServiceControl
             {
                 return;
             }
-            cq = new ServiceInfo(service.DisplayName, service.ServiceName, iconTextEdit.Text.Trim());
+            SelectedService = new ServiceInfo(service.DisplayName, service.ServiceName, iconTextEdit.Text.Trim());
             DialogResult = DialogResult.OK;
         }
     }

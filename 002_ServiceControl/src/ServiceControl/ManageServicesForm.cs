@@ -31,7 +31,7 @@ namespace ServiceControl
         /// <summary>
         /// The edited list.
         /// </summary>
-        public List<ServiceInfo> jm()
+        public List<ServiceInfo> GetServices()
         {
             return services;
         }
