@@ -8,31 +8,31 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class CharacterFilterTextBox : TextBox
 {
-    private string strAllowedChars;
+    private string strExcludedChars;
     private bool bLocked;
     private bool bCapitalize;
-    private FilterMode pPasswordMode;
+    private FilterMode pFilterMode;
 
     public CharacterFilterTextBox() : base()
     {
-        strAllowedChars = String.Empty;
+        strExcludedChars = String.Empty;
         bLocked = false;
         bCapitalize = false;
-        pPasswordMode = FilterMode.All;
+        pFilterMode = FilterMode.All;
     }
 
     public string GetExcludedCharacters()
     {
-        return strAllowedChars;
+        return strExcludedChars;
     }
 
     /// <summary>
-    /// Despite the names, any character in this string is removed from the text; it is an exclusion
-    /// list, not an allow list.
+    /// Any character in this string is removed from the text; it is an exclusion list, not an
+    /// allow list.
     /// </summary>
     public void SetExcludedCharacters(string value)
     {
-        (strAllowedChars) = value;
+        strExcludedChars = value;
         // Reassigning Text runs the new rule over the existing content.
         this.Text = this.Text;
     }
@@ -44,18 +44,18 @@ public sealed class CharacterFilterTextBox : TextBox
 
     public void SetForceUpperCase(bool value)
     {
-        (bCapitalize) = value;
+        bCapitalize = value;
         this.Text = this.Text;
     }
 
     public FilterMode GetFilterMode()
     {
-        return pPasswordMode;
+        return pFilterMode;
     }
 
     public void SetFilterMode(FilterMode value)
     {
-        (pPasswordMode) = value;
+        pFilterMode = value;
         this.Text = this.Text;
     }
 
@@ -75,7 +75,7 @@ public sealed class CharacterFilterTextBox : TextBox
             }
             else
             {
-                (base.Text) = FilterString(value);
+                base.Text = FilterString(value);
             }
         }
     }
@@ -106,7 +106,7 @@ public sealed class CharacterFilterTextBox : TextBox
         // gives "1" with the caret at 1.
         for (int i = (text.Length - 1); i >= 0; --i)
         {
-            if (strAllowedChars.IndexOf(text[i]) != -1)
+            if (strExcludedChars.IndexOf(text[i]) != -1)
             {
                 text = text.Remove(i, 1);
 
@@ -115,7 +115,7 @@ public sealed class CharacterFilterTextBox : TextBox
                     --selection;
                 }
             }
-            else if (pPasswordMode == FilterMode.Numbers && !Char.IsDigit(text[i]))
+            else if (pFilterMode == FilterMode.Numbers && !Char.IsDigit(text[i]))
             {
                 text = text.Remove(i, 1);
 
@@ -124,7 +124,7 @@ public sealed class CharacterFilterTextBox : TextBox
                     --selection;
                 }
             }
-            else if (pPasswordMode == FilterMode.Letters && !Char.IsLetter(text[i]))
+            else if (pFilterMode == FilterMode.Letters && !Char.IsLetter(text[i]))
             {
                 text = text.Remove(i, 1);
 
@@ -134,7 +134,7 @@ public sealed class CharacterFilterTextBox : TextBox
                 }
             }
             //仅数字字母
-            else if (pPasswordMode == FilterMode.AlpNum && !Char.IsLetterOrDigit(text[i]))
+            else if (pFilterMode == FilterMode.AlpNum && !Char.IsLetterOrDigit(text[i]))
             {
                 text = text.Remove(i, 1);
 
