@@ -97,7 +97,7 @@ namespace TordaBex.Utilities {
 
                 // TickCount wraps about every 24.9 days; the unchecked int subtraction below still
                 // yields the elapsed time.
-                int millisec1 = Environment.TickCount;
+                int ticksAtStart = Environment.TickCount;
                 TimeSpan timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds);
 
                 // Stop on an already stopped service throws, which would end the restart with
@@ -108,10 +108,10 @@ namespace TordaBex.Utilities {
                 }
                
                 // count the rest of the timeout
-                int millisec2 = Environment.TickCount;
+                int ticksAfterStop = Environment.TickCount;
                 // The stop phase's time comes off one shared budget: with 30000 ms and a 12000 ms
                 // stop, the start gets 18000 ms.
-                timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds - (millisec2 - millisec1));
+                timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds - (ticksAfterStop - ticksAtStart));
 
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
@@ -149,16 +149,16 @@ namespace TordaBex.Utilities {
         }
 
         public static List<Service> GetServiceNames()        {
-            List<Service> serviceNames = new List<Service>();
+            List<Service> services = new List<Service>();
 
-            ServiceController[] scServices = ServiceController.GetServices();
+            ServiceController[] controllers = ServiceController.GetServices();
 
-            foreach (ServiceController scTemp in scServices) {
+            foreach (ServiceController controller in controllers) {
                 // StartMode is left null here.
-                serviceNames.Add(new Service(scTemp.ServiceName, scTemp.DisplayName, scTemp.Status.ToString()));
+                services.Add(new Service(controller.ServiceName, controller.DisplayName, controller.Status.ToString()));
             }
 
-            return serviceNames;
+            return services;
         }
 
         public static bool SetStartMode(string serviceName, string mode) {
@@ -168,11 +168,11 @@ namespace TordaBex.Utilities {
                 permissions.Demand();
 
                 ManagementObject wmiService = new ManagementObject("Win32_Service.Name='" + EscapeWmiValue(serviceName) + "'");
-                ManagementBaseObject setSetStartModeParams = wmiService.GetMethodParameters("ChangeStartMode");
+                ManagementBaseObject startModeParams = wmiService.GetMethodParameters("ChangeStartMode");
 
-                setSetStartModeParams["StartMode"] = mode;
+                startModeParams["StartMode"] = mode;
                 // ChangeStartMode answers 0 when the mode was changed and a WMI error code otherwise.
-                ManagementBaseObject result = wmiService.InvokeMethod("ChangeStartMode", setSetStartModeParams, null);
+                ManagementBaseObject result = wmiService.InvokeMethod("ChangeStartMode", startModeParams, null);
                 if ((uint)result["ReturnValue"] != 0) {
                     return false;
                 }
