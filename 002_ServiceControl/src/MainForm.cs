@@ -48,10 +48,10 @@ public sealed class MainForm : XtraForm
         Point location = Settings.Default.Location;
         // A saved location is used only when both coordinates are non-zero; a window saved at an X
         // or Y of zero opens centred instead.
-        if (location.X != 0 && Settings.Default.Location.Y != 0)
+        if (location.X != 0 && location.Y != 0)
         {
             StartPosition = FormStartPosition.Manual;
-            Location = Settings.Default.Location;
+            Location = location;
         }
         runAtStartupMenuItem.Checked = Settings.Default.RunAtStartup;
     }
