@@ -12,7 +12,7 @@ public sealed class AboutForm : DevExpress.XtraEditors.XtraForm
     private PictureBox pictureBox1;
     private LabelControl label1;
     private LabelControl label3;
-    private LabelControl clientVersion;
+    private LabelControl latestVersion;
     private LabelControl currentVersion;
     private LabelControl infoMessage;
     private SimpleButton cmdYes;
@@ -27,7 +27,7 @@ public sealed class AboutForm : DevExpress.XtraEditors.XtraForm
     public AboutForm(Version current, Version newVersion)
     {
         InitializeComponent();
-        this.clientVersion.Text = newVersion.ToString();
+        this.latestVersion.Text = newVersion.ToString();
         this.currentVersion.Text = current.ToString();
     }
 
@@ -47,7 +47,7 @@ public sealed class AboutForm : DevExpress.XtraEditors.XtraForm
         this.pictureBox1 = new System.Windows.Forms.PictureBox();
         this.label1 = new LabelControl();
         this.label3 = new LabelControl();
-        this.clientVersion = new LabelControl();
+        this.latestVersion = new LabelControl();
         this.currentVersion = new LabelControl();
         this.infoMessage = new LabelControl();
         this.cmdYes = new SimpleButton();
@@ -80,13 +80,13 @@ public sealed class AboutForm : DevExpress.XtraEditors.XtraForm
         this.label3.TabIndex = 2;
         this.label3.Text = "Client's version:";
         // 
-        // clientVersion
+        // latestVersion
         // 
-        this.clientVersion.Location = new System.Drawing.Point(189, 31);
-        this.clientVersion.Name = "clientVersion";
-        this.clientVersion.Size = new System.Drawing.Size(6, 13);
-        this.clientVersion.TabIndex = 3;
-        this.clientVersion.Text = "label5";
+        this.latestVersion.Location = new System.Drawing.Point(189, 31);
+        this.latestVersion.Name = "latestVersion";
+        this.latestVersion.Size = new System.Drawing.Size(6, 13);
+        this.latestVersion.TabIndex = 3;
+        this.latestVersion.Text = "label5";
         // 
         // currentVersion
         // 
@@ -139,7 +139,7 @@ public sealed class AboutForm : DevExpress.XtraEditors.XtraForm
         this.Controls.Add(this.cmdYes);
         this.Controls.Add(this.infoMessage);
         this.Controls.Add(this.currentVersion);
-        this.Controls.Add(this.clientVersion);
+        this.Controls.Add(this.latestVersion);
         this.Controls.Add(this.label3);
         this.Controls.Add(this.label1);
         this.Controls.Add(this.pictureBox1);
